@@ -1,0 +1,16 @@
+using System.Windows.Controls;
+
+namespace ReadyNasMonitor.Messaging
+{
+	enum MessageConstants
+	{
+		FirewallOk,
+		FirewallFailed,
+		ActivateMeters,
+		DeactivateMeters,
+		BuildMetersUi,
+        NewNasInformation,
+        StartMonitor
+	}
+
+}

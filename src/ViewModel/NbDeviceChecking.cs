@@ -1,0 +1,15 @@
+using ReadyNasMonitor.Logic.Enumerations;
+
+#pragma warning disable 1591
+
+namespace ReadyNasMonitor.ViewModel
+{
+	public enum NbDeviceChecking
+	{
+		NbDisk,
+		NbVolumes,
+		NbFans,
+		NbPowers,
+		NbUps
+	}
+}
