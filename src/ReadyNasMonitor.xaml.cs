@@ -6,7 +6,6 @@ using System.Windows.Interop;
 using System.Windows.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using ReadyNasMonitor.Logic.Enumerations;
-using ReadyNasMonitor.Logic.UI;
 using ReadyNasMonitor.Logic.Utils;
 using ReadyNasMonitor.Messaging;
 using ReadyNasMonitor.ViewModel;

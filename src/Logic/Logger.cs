@@ -53,7 +53,7 @@ namespace ReadyNasMonitor.Logic {
         /// <param name="exception">
         /// Exception object used to get and write exception message.
         /// </param>
-        public static void Append(string message, Exception exception, Enumerations.LogLevel level) {
+        public static void Append(string message, Exception exception, Enumerations.LogLevel level = Enumerations.LogLevel.Error) {
             lock (Logger.Locker) {
                 if (Properties.Settings.Default.LogLevel < level) {
                     //Do not log

@@ -8,7 +8,10 @@ namespace ReadyNasMonitor.Logic
 {
     public static class Udp
     {
-        public static string GetNasInfo(string ip)
+        /// <summary>
+        /// Asks the NAS for its status; null when no answer came within timeout milliseconds (0 waits for ever).
+        /// </summary>
+        public static string GetNasInfo(string ip, int timeout = 0)
         {
             try
             {
@@ -30,6 +33,10 @@ namespace ReadyNasMonitor.Logic
                 {
                     socket.Connect(endpoint);
                     socket.Send(message);
+                    if (timeout > 0 && !socket.Poll(timeout * 1000, SelectMode.SelectRead))
+                    {
+                        return null;
+                    }
                     length = socket.Receive(buffer);
                     socket.Shutdown(SocketShutdown.Both);
                 }

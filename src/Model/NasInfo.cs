@@ -864,7 +864,7 @@ namespace ReadyNasMonitor.Model
                 var list = fragments.ToList();
                 fan.CurrentRpm = Int32.Parse(getSubKey(list, "descr").Replace("RPM", ""));
                 var type = getSubKey(list, "type").Trim();
-                fan.Type = type == "CPU" ? FanType.Cpu : FanType.Chassis;
+                fan.Type = type == "CPU" ? FanType.Cpu : FanType.System;
             }
             catch (Exception ex)
             {

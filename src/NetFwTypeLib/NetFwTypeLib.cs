@@ -14,12 +14,16 @@ namespace NetFwTypeLib
 
 		NET_FW_SCOPE_ Scope { [DispId( 4 )] get; [DispId( 4 )] [param: In] set; }
 
+		void _VtblGap1_2(); // RemoteAddresses
+
 		bool Enabled { [DispId( 6 )] get; [DispId( 6 )] [param: In] set; }
 	}
 
 	[ComImport, Guid( "644EFD52-CCF9-486C-97A2-39F352570B30" ), TypeIdentifier]
 	public interface INetFwAuthorizedApplications : IEnumerable
 	{
+		void _VtblGap1_1(); // Count
+
 		[DispId( 2 )]
 		void Add( [In, MarshalAs( UnmanagedType.Interface )] INetFwAuthorizedApplication app );
 	}
@@ -39,7 +43,11 @@ namespace NetFwTypeLib
 	[ComImport, Guid( "174A0DDA-E9F9-449D-993B-21AB667CA456" ), TypeIdentifier]
 	public interface INetFwProfile
 	{
+		void _VtblGap1_1(); // Type
+
 		bool FirewallEnabled { [DispId( 2 )] get; [DispId( 2 )] [param: In] set; }
+
+		void _VtblGap2_10(); // ExceptionsNotAllowed to Services
 
 		INetFwAuthorizedApplications AuthorizedApplications { [DispId( 10 )] [return: MarshalAs( UnmanagedType.Interface )] get; }
 	}

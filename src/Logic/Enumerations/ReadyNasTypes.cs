@@ -14,7 +14,7 @@ namespace ReadyNasMonitor.Logic.Enumerations
 	public enum LogLevel { All = 128, Info = 4, Alarm = 2, Error = 1, Off = 0 }
 
 	[Serializable]
-	public enum RequesterState { Running, Stopped, Pausing, InError, TimeOut, }
+	public enum RequesterState { Running, Stopped, Pausing, InError, TimeOut, Idle, Success, }
 
 	[Serializable]
 	public enum StringTestType { Match, Contained, StartsWith, EndsWith, IsDifferent, DoesNotContained, RegEx, }

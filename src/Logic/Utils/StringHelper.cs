@@ -15,7 +15,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// <param name="s">string</param>
         /// <param name="length">characters number</param>
         /// <returns>substring</returns>
-        public static string Left(string s, int length)
+        public static string Left(this string s, int length)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
@@ -36,7 +36,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// <param name="s">string</param>
         /// <param name="length">characters number</param>
         /// <returns>substring</returns>
-        public static string Right(string s, int length)
+        public static string Right(this string s, int length)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
@@ -58,7 +58,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// <param name="startIndex">start position</param>
         /// <param name="length">characters number</param>
         /// <returns>substring</returns>
-        public static string Mid(string s, int startIndex, int length)
+        public static string Mid(this string s, int startIndex, int length)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
@@ -79,7 +79,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// <param name="s">string</param>
         /// <param name="startIndex">start position</param>
         /// <returns>substring</returns>
-        public static string Mid(string s, int startIndex)
+        public static string Mid(this string s, int startIndex)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
@@ -94,7 +94,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// </summary>
         /// <param name="s">string</param>
         /// <returns>string with characters reversed</returns>
-        public static string ReverseString(string s)
+        public static string ReverseString(this string s)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
@@ -111,7 +111,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// </summary>
         /// <param name="s">string</param>
         /// <returns>string without control characters</returns>
-        public static string NoControlChar(string s)
+        public static string NoControlChar(this string s)
         {
             if (string.IsNullOrWhiteSpace(s))
             {
