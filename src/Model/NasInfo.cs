@@ -607,7 +607,7 @@ namespace ReadyNasMonitor.Model
                     {
                         disk.IsResyncing = true;
                         var rev = right.ReverseString();
-                        var pc = right.IndexOf('%');
+                        var pc = rev.IndexOf('%');
                         rev = rev.Right(rev.Length - pc - 1).Trim();
                         pc = rev.IndexOf(' ');
                         rev = rev.Left(pc).Trim();
