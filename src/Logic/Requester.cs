@@ -7,6 +7,7 @@ namespace ReadyNasMonitor.Logic
 {
     /// <summary>
     /// Asks the NAS for its status every RequestInterval, on a thread of its own, once started.
+    /// When the NAS does not answer, it switches itself off until it is started again.
     /// </summary>
     public class Requester : BindableObject
     {
@@ -85,7 +86,7 @@ namespace ReadyNasMonitor.Logic
         }
 
         /// <summary>
-        /// Stopped, Idle after an answer, InError or TimeOut after a failed request
+        /// Stopped, Idle after an answer, InError or TimeOut after a failed request (no longer asking)
         /// </summary>
         public RequesterState State
         {
@@ -106,7 +107,7 @@ namespace ReadyNasMonitor.Logic
         #region Methods
 
         /// <summary>
-        /// Starts asking the NAS; the first request goes at once.
+        /// Starts asking the NAS, also after a failed request; the first request goes at once.
         /// </summary>
         public void Start()
         {
@@ -158,6 +159,11 @@ namespace ReadyNasMonitor.Logic
                         return;
                     }
                     State = outcome == RequesterState.Success ? RequesterState.Idle : outcome;
+                    if (outcome != RequesterState.Success)
+                    {
+                        stop.Set();
+                        stopEvent = null;
+                    }
                 }
 
                 EventHandler<RequesterEventArgs> handler = RequestProcessed;

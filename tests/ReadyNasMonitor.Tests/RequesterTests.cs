@@ -14,15 +14,16 @@ using Xunit;
 namespace ReadyNasMonitor.Tests
 {
     /// <summary>
-    /// The requester and Udp against a peer on the loopback address, at the RAIDar port.
+    /// The requester and Udp against a peer on the loopback address 127.0.0.2 (so the stand-in NAS on
+    /// 127.0.0.1 may run beside), at the RAIDar port.
     /// </summary>
     public class RequesterTests : IDisposable
     {
         private static readonly byte[] statusQuery = { 0, 0, 5, 211, 0, 0, 0, 1, 0, 0, 0, 0, 128, 201, 108, 5, 255, 255, 255, 255, 0, 0, 0, 28, 0, 0, 0, 0 };
         private static readonly byte[] locateQuery = { 0, 0, 6, 179, 0, 0, 0, 1, 0, 0, 0, 4, 246, 164, 1, 251, 255, 255, 255, 255, 0, 0, 0, 28, 0, 0, 0, 0 };
 
-        private readonly UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Loopback, 22081));
-        private readonly Requester requester = new Requester { Ip = "127.0.0.1", RequestInterval = 100, TimeOutInterval = 300 };
+        private readonly UdpClient peer = new UdpClient(new IPEndPoint(IPAddress.Parse("127.0.0.2"), 22081));
+        private readonly Requester requester = new Requester { Ip = "127.0.0.2", RequestInterval = 100, TimeOutInterval = 300 };
         private readonly BlockingCollection<RequesterEventArgs> processed = new BlockingCollection<RequesterEventArgs>();
         private int queries;
 
@@ -106,7 +107,7 @@ namespace ReadyNasMonitor.Tests
         }
 
         [Fact]
-        public void APeerThatDoesNotAnswerGivesTimeOutAndTheRequesterGoesOnAsking()
+        public void APeerThatDoesNotAnswerGivesOneTimeOutAndTheRequesterStopsAskingUntilStarted()
         {
             serve(null);
 
@@ -114,14 +115,18 @@ namespace ReadyNasMonitor.Tests
             requester.Start();
             RequesterEventArgs first = next();
             long firstAfter = watch.ElapsedMilliseconds;
-            RequesterEventArgs second = next();
 
             Assert.Equal(RequesterState.TimeOut, first.State);
             Assert.Null(first.Result);
             Assert.InRange(firstAfter, 250, 2000);
-            Assert.Equal(RequesterState.TimeOut, second.State);
+            Thread.Sleep(500);
             Assert.Equal(RequesterState.TimeOut, requester.State);
-            Assert.True(queries >= 2);
+            Assert.Equal(1, queries);
+            Assert.Equal(0, processed.Count);
+
+            requester.Start();
+            Assert.Equal(RequesterState.TimeOut, next().State);
+            Assert.Equal(2, queries);
         }
 
         [Fact]
@@ -129,7 +134,7 @@ namespace ReadyNasMonitor.Tests
         {
             peer.Client.ReceiveTimeout = 3000;
 
-            Udp.LocateNas("127.0.0.1");
+            Udp.LocateNas("127.0.0.2");
 
             IPEndPoint remote = null;
             Assert.Equal(locateQuery, peer.Receive(ref remote));
