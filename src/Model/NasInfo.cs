@@ -307,7 +307,10 @@ namespace ReadyNasMonitor.Model
                 Name = fragments[(int)NasLines.Name];
                 Ip = fragments[(int)NasLines.Ip];
                 decodeStates(fragments[(int)NasLines.States]);
-                decodeRaidiator(fragments[(int)NasLines.Raidiator]);
+                if (fragments.Length > (int)NasLines.Raidiator)
+                {
+                    decodeRaidiator(fragments[(int)NasLines.Raidiator]);
+                }
 
                 if (losts.Count > 0 && Settings.Default.LogLosts)
                 {
@@ -390,7 +393,7 @@ namespace ReadyNasMonitor.Model
                 var parts = aline.Split(new[] { "!!" }, StringSplitOptions.None); ;
                 if (parts.Length < 3)
                 {
-                    break;
+                    continue;
                 }
                 var kw = parts[0];
                 var num = Double.Parse(parts[1], new CultureInfo("en"));
@@ -764,7 +767,7 @@ namespace ReadyNasMonitor.Model
                 work = work.Left(work.Length - 1);
                 volume.UsedPercentage = Double.Parse(work, new CultureInfo("en"));
                 work = parts[1].Trim().ToUpper();
-                unit = work.Where(Char.IsDigit).Aggregate("", (current, c) => current + c);
+                unit = work.Where(c => Char.IsDigit(c) || c == '.').Aggregate("", (current, c) => current + c);
                 var total = Double.Parse(unit, new CultureInfo("en"));
                 if (work.IndexOf(" TB") > 0)
                 {
@@ -813,7 +816,13 @@ namespace ReadyNasMonitor.Model
             }
 
             var minutes = splits[1].Where(Char.IsDigit).Aggregate("", (current, c) => current + c);
-            upsDevice.Remaining = Int32.Parse(minutes);
+            int remaining;
+            if (!Int32.TryParse(minutes, out remaining))
+            {
+                upsDevice.HasError = true;
+                return;
+            }
+            upsDevice.Remaining = remaining;
 
             var work = splits[0].ReverseString();
             var pos = work.IndexOf(' ');

@@ -136,6 +136,29 @@ namespace ReadyNasMonitor.Tests
             Assert.Equal(1, fan.Number);
         }
 
+        [Fact]
+        public void AVolumeTotalWithDecimalsKeepsItsDecimals()
+        {
+            var nas = decode(NasAnswer.Build(
+                "volume!!1!!status=ok::descr=Volume C: RAID Level X, Redundant. 740.41 GB (27%) of 2.67 TB used"));
+
+            var volume = nas.Volumes.Single();
+            Assert.Equal(2799698, volume.TotalSpaceMB);
+            Assert.Equal(27.08, volume.UsedPercentage);
+        }
+
+        [Theory]
+        [InlineData(NasAnswer.Header + "00:0d:a2:01:02:03\tnas-home\t127.0.0.1\tfan!!1!!status=ok::descr=1744RPM::type=SYS")]
+        [InlineData(NasAnswer.Header + "00:0d:a2:01:02:03\tnas-home\t127.0.0.1\tups!!1!!status=ok::descr=UPS 1: APC battery charge: 100%, unknown\nfan!!1!!status=ok::descr=1744RPM::type=SYS\t" + NasAnswer.Raidiator)]
+        public void APartMissingFromTheAnswerLosesNoOtherDevice(string answer)
+        {
+            var nas = decode(answer);
+
+            Assert.True(nas.AreDataOk);
+            Assert.Equal("nas-home", nas.Name);
+            Assert.Equal(1744, nas.Fans.Single().CurrentRpm);
+        }
+
         [Theory]
         [InlineData("")]
         [InlineData(NasAnswer.Header)]

@@ -26,7 +26,7 @@ namespace ReadyNasMonitor.Model.Devices {
         }
 
         public double Charge {
-            get { return IsPresent ? (int) charge*10/10 : 0; }
+            get { return IsPresent ? (int) (charge*10)/10.0 : 0; }
             set {
                 if (DoubleUtil.AreClose(value, charge)) {
                     return;
