@@ -23,6 +23,7 @@ namespace ReadyNasMonitor.Tests
                 "",
                 "[LOGGER]",
                 "HEADER=Journal {0}",
+                "LINE={0}={1}",
             });
         }
 
@@ -40,6 +41,7 @@ namespace ReadyNasMonitor.Tests
             Assert.Equal(1, ini.ErrorCount);
             Assert.Equal("Pare-feu ouvert.", ini.GetValue("MAINWINDOW", "FWOK"));
             Assert.Equal("", ini.GetValue("MAINWINDOW", "HEADER"));
+            Assert.Equal("{0}={1}", ini.GetValue("LOGGER", "LINE"));
             Assert.Equal(new[] { "LOGGER", "MAINWINDOW" }, ini.GetSections());
             Assert.Equal(new[] { "FWFAIL", "FWOK" }, ini.GetSectionKeys("MAINWINDOW"));
             Assert.Equal(new[] { "texts of the main window" }, ini.GetComments(""));

@@ -67,7 +67,7 @@ namespace ReadyNasMonitor.Logic.Utils
 					}
 					else
 					{
-						string[] keyValue = trimmedLine.Split( new char[] { '=' } );
+						string[] keyValue = trimmedLine.Split( new char[] { '=' }, 2 );
 						if ( keyValue.Length != 2 )
 						{
 							ErrorCount++;

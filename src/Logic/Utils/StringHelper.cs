@@ -27,7 +27,7 @@ namespace ReadyNasMonitor.Logic.Utils
                 return s.Substring(0, length);
             }
 
-            return string.Empty;
+            return s;
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace ReadyNasMonitor.Logic.Utils
                 return s.Substring(s.Length - length, length);
             }
 
-            return string.Empty;
+            return s;
         }
 
         /// <summary>
