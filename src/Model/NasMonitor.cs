@@ -38,8 +38,9 @@ namespace ReadyNasMonitor.Model
             {
                 if (value == ip) return;
 
-                // Verify is a valid IP, exception if not
-                IPAddress.Parse(value);
+                // Verify is a valid IP, keep the current one if not
+                IPAddress address;
+                if (!IPAddress.TryParse(value, out address)) return;
                 ip = value;
                 requester.Ip = value;
                 RaisePropertyChanged("Ip");

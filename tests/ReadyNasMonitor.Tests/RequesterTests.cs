@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using ReadyNasMonitor.Logic;
 using ReadyNasMonitor.Logic.Enumerations;
+using ReadyNasMonitor.Model;
 using Xunit;
 
 namespace ReadyNasMonitor.Tests
@@ -127,6 +128,17 @@ namespace ReadyNasMonitor.Tests
             requester.Start();
             Assert.Equal(RequesterState.TimeOut, next().State);
             Assert.Equal(2, queries);
+        }
+
+        [Fact]
+        public void AMonitorGivenAMalformedAddressKeepsTheOneItHad()
+        {
+            var monitor = new NasMonitor("127.0.0.2");
+
+            monitor.Ip = "127.0.0.";
+
+            Assert.Equal("127.0.0.2", monitor.Ip);
+            Assert.Equal("127.0.0.2", monitor.Requester.Ip);
         }
 
         [Fact]
