@@ -551,6 +551,11 @@ namespace ReadyNasMonitor
             string fi = TraceFolder;
             string fii = System.IO.Path.Combine(fi, TraceName);
 
+            if (string.Compare(fi, lastErrorFolder, StringComparison.OrdinalIgnoreCase) == 0)
+            {
+                return;
+            }
+
             if (!System.IO.Directory.Exists(fi))
             {
                 try
@@ -580,6 +585,7 @@ namespace ReadyNasMonitor
                     td.ShowDialog();
 
                     lastErrorFolder = fi;
+                    return;
                 }
             }
 
@@ -627,6 +633,7 @@ namespace ReadyNasMonitor
                 td.ShowDialog();
 
                 lastErrorFolder = fi;
+                return;
             }
 
 
@@ -862,7 +869,7 @@ namespace ReadyNasMonitor
                 return string.Empty;
             }
 
-            return string.Format("<{0}>{1}</{0}>", name.Trim().ToLower(), value.Trim().ToLower());
+            return string.Format("<{0}>{1}</{0}>", name.Trim().ToLower(), System.Security.SecurityElement.Escape(value.Trim().ToLower()));
         }
 
         private string space(int level = 0)
@@ -895,8 +902,8 @@ namespace ReadyNasMonitor
         // dragging, resizing, mouse enter and leave etc...
         private void theThumb_DragDelta(object sender, DragDeltaEventArgs e)
         {
-            Canvas.SetLeft(this, Canvas.GetLeft(this) + e.HorizontalChange);
-            Canvas.SetTop(this, Canvas.GetTop(this) + e.VerticalChange);
+            this.Left += e.HorizontalChange;
+            this.Top += e.VerticalChange;
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)

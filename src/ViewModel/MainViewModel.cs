@@ -206,7 +206,8 @@ namespace ReadyNasMonitor.ViewModel
             deviceCounter[4] = Properties.Settings.Default.NbUps;
 
             NasInfo.Name = "?";
-            boxTemperature = 0;
+            BoxTemperature = 0;
+            BoxTemperatureInError = false;
             Messenger.Default.Send(new NotificationMessage<BuildMeterInfos>(this,
                null, MessageConstants.BuildMetersUi.ToString()));
          });
