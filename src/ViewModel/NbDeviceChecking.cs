@@ -1,5 +1,3 @@
-using ReadyNasMonitor.Logic.Enumerations;
-
 #pragma warning disable 1591
 
 namespace ReadyNasMonitor.ViewModel
