@@ -173,14 +173,14 @@ namespace ReadyNasMonitor
 
             this.txtVersion.Text = "Version " + Properties.Resources.ApplicationVersion + " (" + Properties.Resources.ApplicationDate + ")";
 
-            int[] ints = new int[5];
-            ints[0] = ReadyNasMonitor.Properties.Settings.Default.NbDisks;
-            ints[1] = ReadyNasMonitor.Properties.Settings.Default.NbVolumes;
-            ints[2] = ReadyNasMonitor.Properties.Settings.Default.NbFans;
-            ints[3] = ReadyNasMonitor.Properties.Settings.Default.NbPowers;
-            ints[4] = ReadyNasMonitor.Properties.Settings.Default.NbUps;
+            int[] counts = new int[5];
+            counts[(int)NbDeviceChecking.NbDisk] = ReadyNasMonitor.Properties.Settings.Default.NbDisks;
+            counts[(int)NbDeviceChecking.NbVolumes] = ReadyNasMonitor.Properties.Settings.Default.NbVolumes;
+            counts[(int)NbDeviceChecking.NbFans] = ReadyNasMonitor.Properties.Settings.Default.NbFans;
+            counts[(int)NbDeviceChecking.NbPowers] = ReadyNasMonitor.Properties.Settings.Default.NbPowers;
+            counts[(int)NbDeviceChecking.NbUps] = ReadyNasMonitor.Properties.Settings.Default.NbUps;
 
-            buildUI(new ViewModel.MainViewModel.BuildMeterInfos() { Counts = ints, Info = null });
+            buildUI(new ViewModel.MainViewModel.BuildMeterInfos() { Counts = counts, Info = null });
 
             if (Properties.Settings.Default.IsOnByDefault)
             {

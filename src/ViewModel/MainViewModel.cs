@@ -199,11 +199,11 @@ namespace ReadyNasMonitor.ViewModel
             Properties.Settings.Default.Reset();
             Properties.Settings.Default.Save();
 
-            deviceCounter[0] = Properties.Settings.Default.NbDisks;
-            deviceCounter[1] = Properties.Settings.Default.NbVolumes;
-            deviceCounter[2] = Properties.Settings.Default.NbFans;
-            deviceCounter[3] = Properties.Settings.Default.NbPowers;
-            deviceCounter[4] = Properties.Settings.Default.NbUps;
+            deviceCounter[(int)NbDeviceChecking.NbDisk] = Properties.Settings.Default.NbDisks;
+            deviceCounter[(int)NbDeviceChecking.NbVolumes] = Properties.Settings.Default.NbVolumes;
+            deviceCounter[(int)NbDeviceChecking.NbFans] = Properties.Settings.Default.NbFans;
+            deviceCounter[(int)NbDeviceChecking.NbPowers] = Properties.Settings.Default.NbPowers;
+            deviceCounter[(int)NbDeviceChecking.NbUps] = Properties.Settings.Default.NbUps;
 
             NasInfo.Name = "?";
             BoxTemperature = 0;
@@ -214,11 +214,11 @@ namespace ReadyNasMonitor.ViewModel
          LocateNasCommand = new RelayCommand(() => { Udp.LocateNas(Properties.Settings.Default.NasIp); });
 
          //initialize meter build state
-         deviceCounter[0] = Properties.Settings.Default.NbDisks;
-         deviceCounter[1] = Properties.Settings.Default.NbVolumes;
-         deviceCounter[2] = Properties.Settings.Default.NbFans;
-         deviceCounter[3] = Properties.Settings.Default.NbPowers;
-         deviceCounter[4] = Properties.Settings.Default.NbUps;
+         deviceCounter[(int)NbDeviceChecking.NbDisk] = Properties.Settings.Default.NbDisks;
+         deviceCounter[(int)NbDeviceChecking.NbVolumes] = Properties.Settings.Default.NbVolumes;
+         deviceCounter[(int)NbDeviceChecking.NbFans] = Properties.Settings.Default.NbFans;
+         deviceCounter[(int)NbDeviceChecking.NbPowers] = Properties.Settings.Default.NbPowers;
+         deviceCounter[(int)NbDeviceChecking.NbUps] = Properties.Settings.Default.NbUps;
 
          //listen to start monitor
          Messenger.Default.Register<NotificationMessage>(this,
@@ -257,16 +257,16 @@ namespace ReadyNasMonitor.ViewModel
 
          //if device counter has changed, we rebuild the ui
          if (monitor.Nas.MacAddress != Properties.Settings.Default.NasMac || monitor.Nas.Ip != Properties.Settings.Default.NasIp
-            || deviceCounter[0] != monitor.Nas.Disks.Count || deviceCounter[1] != monitor.Nas.Volumes.Count
-            || deviceCounter[2] != monitor.Nas.Fans.Count || deviceCounter[3] != monitor.Nas.Powers.Count
-            || deviceCounter[4] != (monitor.Nas.Ups.IsPresent ? 1 : 0))
+            || deviceCounter[(int)NbDeviceChecking.NbDisk] != monitor.Nas.Disks.Count || deviceCounter[(int)NbDeviceChecking.NbVolumes] != monitor.Nas.Volumes.Count
+            || deviceCounter[(int)NbDeviceChecking.NbFans] != monitor.Nas.Fans.Count || deviceCounter[(int)NbDeviceChecking.NbPowers] != monitor.Nas.Powers.Count
+            || deviceCounter[(int)NbDeviceChecking.NbUps] != (monitor.Nas.Ups.IsPresent ? 1 : 0))
          {
             //update our counters
-            deviceCounter[0] = monitor.Nas.Disks.Count;
-            deviceCounter[1] = monitor.Nas.Volumes.Count;
-            deviceCounter[2] = monitor.Nas.Fans.Count;
-            deviceCounter[3] = monitor.Nas.Powers.Count;
-            deviceCounter[4] = monitor.Nas.Ups.IsPresent ? 1 : 0;
+            deviceCounter[(int)NbDeviceChecking.NbDisk] = monitor.Nas.Disks.Count;
+            deviceCounter[(int)NbDeviceChecking.NbVolumes] = monitor.Nas.Volumes.Count;
+            deviceCounter[(int)NbDeviceChecking.NbFans] = monitor.Nas.Fans.Count;
+            deviceCounter[(int)NbDeviceChecking.NbPowers] = monitor.Nas.Powers.Count;
+            deviceCounter[(int)NbDeviceChecking.NbUps] = monitor.Nas.Ups.IsPresent ? 1 : 0;
 
             //save counters to settings for later use
             Properties.Settings.Default.NbDisks = monitor.Nas.Disks.Count;
