@@ -16,7 +16,7 @@ namespace ReadyNasMonitor
    {
       #region singleton code to avoid running multiple instances
       private const string MUTEX_NAME = "ReadyNas Monitor";
-      private Mutex mt;
+      private Mutex mutex;
 
       #endregion
 
@@ -41,24 +41,24 @@ namespace ReadyNasMonitor
             // check if the process is already running
             try
             {
-               mt = Mutex.OpenExisting(MUTEX_NAME);
+               mutex = Mutex.OpenExisting(MUTEX_NAME);
             }
             catch (WaitHandleCannotBeOpenedException)
             {
-               mt = null;
+               mutex = null;
             }
 
             // no other instance running, create the mutex and run the application
-            if (mt == null)
+            if (mutex == null)
             {
-               mt = new Mutex(true, MUTEX_NAME);
-               GC.KeepAlive(mt);
+               mutex = new Mutex(true, MUTEX_NAME);
+               GC.KeepAlive(mutex);
             }
             // Another instance is running. Exit.
             else
             {
-               mt.Close();
-               mt = null;
+               mutex.Close();
+               mutex = null;
                MessageBox.Show("Application is already running. Only one instance allowed.");
                this.Shutdown(1);
             }
@@ -75,8 +75,8 @@ namespace ReadyNasMonitor
       protected override void OnExit(ExitEventArgs e)
       {
          //release any existing mutex to avoid running mutliple instances
-         if (mt != null)
-            mt.ReleaseMutex();
+         if (mutex != null)
+            mutex.ReleaseMutex();
 
          //call base
          base.OnExit(e);

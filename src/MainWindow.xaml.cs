@@ -501,35 +501,35 @@ namespace ReadyNasMonitor
                     }
                 }
 
-                MiniMeter metero = getDeviceMeter("UPS1");
+                MiniMeter upsMeter = getDeviceMeter("UPS1");
                 if (nasInfo.Ups.IsPresent)
                 {
-                    metero.Minimum = 0;
-                    metero.Maximum = 100;
+                    upsMeter.Minimum = 0;
+                    upsMeter.Maximum = 100;
 
-                    metero.Value = nasInfo.Ups.Charge;
-                    metero.Unit = "%";
-                    metero.IsActive = true;
-                    metero.IsAlarmOn = nasInfo.Ups.Charge < Properties.Settings.Default.SimpleAlarmUpsPercentage * 100;
-                    metero.Info1 = nasInfo.Ups.Name;
-                    metero.Info2 = "Remaining: " + nasInfo.Ups.Remaining + " min.";
-                    metero.Info3 = "-";
+                    upsMeter.Value = nasInfo.Ups.Charge;
+                    upsMeter.Unit = "%";
+                    upsMeter.IsActive = true;
+                    upsMeter.IsAlarmOn = nasInfo.Ups.Charge < Properties.Settings.Default.SimpleAlarmUpsPercentage * 100;
+                    upsMeter.Info1 = nasInfo.Ups.Name;
+                    upsMeter.Info2 = "Remaining: " + nasInfo.Ups.Remaining + " min.";
+                    upsMeter.Info3 = "-";
 
                     if (Properties.Settings.Default.LogAlarms &&
-                        metero.IsAlarmOn)
+                        upsMeter.IsAlarmOn)
                     {
                         Logger.Append(string.Format(
                             "UPS Charge alarm (Current: {0} %, Alarm: {1} %)",
-                            metero.Value,
+                            upsMeter.Value,
                             (Properties.Settings.Default.SimpleAlarmUpsPercentage * 100))
                             , null, LogLevel.Alarm);
                     }
                 }
                 else
                 {
-                    if (metero != null)
+                    if (upsMeter != null)
                     {
-                        metero.IsActive = false;
+                        upsMeter.IsActive = false;
                     }
                 }
             }
@@ -548,25 +548,25 @@ namespace ReadyNasMonitor
             }
             lastentry = nasInfo.LastDecode;
 
-            string fi = TraceFolder;
-            string fii = System.IO.Path.Combine(fi, TraceName);
+            string folder = TraceFolder;
+            string traceFile = System.IO.Path.Combine(folder, TraceName);
 
-            if (string.Compare(fi, lastErrorFolder, StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(folder, lastErrorFolder, StringComparison.OrdinalIgnoreCase) == 0)
             {
                 return;
             }
 
-            if (!System.IO.Directory.Exists(fi))
+            if (!System.IO.Directory.Exists(folder))
             {
                 try
                 {
                     if (!string.IsNullOrWhiteSpace(lastErrorFolder) &&
-                        string.Compare(fi, lastErrorFolder, StringComparison.OrdinalIgnoreCase) == 0)
+                        string.Compare(folder, lastErrorFolder, StringComparison.OrdinalIgnoreCase) == 0)
                     {
                         return;
                     }
 
-                    System.IO.Directory.CreateDirectory(fi);
+                    System.IO.Directory.CreateDirectory(folder);
                 }
                 catch (Exception ex)
                 {
@@ -584,16 +584,16 @@ namespace ReadyNasMonitor
                     td.Buttons.Add(new TaskDialogButton(ButtonType.Ok));
                     td.ShowDialog();
 
-                    lastErrorFolder = fi;
+                    lastErrorFolder = folder;
                     return;
                 }
             }
 
             try
             {
-                if (!System.IO.File.Exists(fii))
+                if (!System.IO.File.Exists(traceFile))
                 {
-                    using (StreamWriter sw = System.IO.File.CreateText(fii))
+                    using (StreamWriter sw = System.IO.File.CreateText(traceFile))
                     {
                         sw.WriteLine("<?xml version=\"1.0\" encoding=\"UTF-8\" ?>");
                         if (!Properties.Settings.Default.XmlCompact)
@@ -632,14 +632,14 @@ namespace ReadyNasMonitor
                 td.Buttons.Add(new TaskDialogButton(ButtonType.Ok));
                 td.ShowDialog();
 
-                lastErrorFolder = fi;
+                lastErrorFolder = folder;
                 return;
             }
 
 
             try
             {
-                using (StreamWriter sw = System.IO.File.AppendText(fii))
+                using (StreamWriter sw = System.IO.File.AppendText(traceFile))
                 {
                     int level = 1;
 

@@ -320,7 +320,7 @@ namespace ReadyNasMonitor.ViewModel
       /// </summary>
       private void authorizeApplication()
       {
-         if (FirewallHelper.AuthorizedApplication())
+         if (FirewallHelper.AuthorizeApplication())
             Messenger.Default.Send(new NotificationMessage(this, MessageConstants.FirewallOk.ToString()));
          else
             Messenger.Default.Send(new NotificationMessage(this, MessageConstants.FirewallFailed.ToString()));
@@ -331,14 +331,14 @@ namespace ReadyNasMonitor.ViewModel
       /// </summary>
       private void displayParameters()
       {
-         string temp = Properties.Settings.Default.NasIp;
+         string previousIp = Properties.Settings.Default.NasIp;
 
-         ParametersView c = new ParametersView();
-         c.ShowInTaskbar = false;
-         c.ShowDialog();
+         ParametersView parametersView = new ParametersView();
+         parametersView.ShowInTaskbar = false;
+         parametersView.ShowDialog();
          Properties.Settings.Default.Save();
 
-         if (string.Compare(temp, Properties.Settings.Default.NasIp, true) != 0)
+         if (string.Compare(previousIp, Properties.Settings.Default.NasIp, true) != 0)
          {
             IsStarted = false;
             monitor.Ip = Properties.Settings.Default.NasIp;

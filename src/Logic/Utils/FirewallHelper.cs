@@ -17,7 +17,7 @@ namespace ReadyNasMonitor.Logic.Utils
         /// Needs administrator rights.
         /// </summary>
         /// <returns>true on success</returns>
-        public static bool AuthorizedApplication()
+        public static bool AuthorizeApplication()
         {
             try
             {
@@ -35,7 +35,7 @@ namespace ReadyNasMonitor.Logic.Utils
             }
             catch (Exception ex)
             {
-                Logger.Append("FirewallHelper.AuthorizedApplication", ex, LogLevel.Error);
+                Logger.Append("FirewallHelper.AuthorizeApplication", ex, LogLevel.Error);
                 return false;
             }
         }
