@@ -308,9 +308,9 @@ namespace ReadyNasMonitor
         private MiniMeter getDeviceMeter(string deviceName)
         {
             return spControlContainer.Children.Cast<UIElement>()
-                        .Select(c => new { c, miniMeter = c as MiniMeter })
-                        .Where(a => a.miniMeter != null && a.c is MiniMeter && string.Compare(a.miniMeter.Tag.ToString(), deviceName, StringComparison.OrdinalIgnoreCase) == 0)
-                        .Select(a => a.c as MiniMeter).FirstOrDefault();
+                        .Select(c => c as MiniMeter)
+                        .Where(m => m != null && string.Compare(m.Tag.ToString(), deviceName, StringComparison.OrdinalIgnoreCase) == 0)
+                        .FirstOrDefault();
         }
 
         private void updateMeters(NasInfo nasInfo)

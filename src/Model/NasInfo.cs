@@ -390,7 +390,7 @@ namespace ReadyNasMonitor.Model
                 {
                     continue;
                 }
-                var parts = aline.Split(new[] { "!!" }, StringSplitOptions.None); ;
+                var parts = aline.Split(new[] { "!!" }, StringSplitOptions.None);
                 if (parts.Length < 3)
                 {
                     continue;
@@ -720,8 +720,7 @@ namespace ReadyNasMonitor.Model
                 descr = descr.Right(descr.Length - pos - 1).Trim();
                 if (volume.IsResyncing)
                 {
-                    var red = volume.Redundant;
-                    var bits = red.Split(',');
+                    var bits = volume.Redundant.Split(',');
                     volume.Redundant = bits[0].Trim();
                     volume.ResyncingTimeLeft = bits[1].Trim();
                     volume.ResyncingSpeed = bits[2].Trim();
@@ -911,10 +910,10 @@ namespace ReadyNasMonitor.Model
                 descr = getSubKey(list, "expected");
                 splits = descr.Split('/');
                 var cdeg = splits[0].Split('-')[1];
-                degrees = cdeg.Left(splits[0].Split('-')[1].Length - 1);
+                degrees = cdeg.Left(cdeg.Length - 1);
                 temp.MaxExpectedDegrees = Double.Parse(degrees, cult);
                 var fdeg = splits[1].Split('-')[1];
-                fahrenheits = fdeg.Left(splits[1].Split('-')[1].Length - 1);
+                fahrenheits = fdeg.Left(fdeg.Length - 1);
                 temp.MaxExpectedFahrenheits = Double.Parse(fahrenheits, cult);
             }
             catch (Exception ex)

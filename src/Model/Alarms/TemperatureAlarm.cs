@@ -34,8 +34,7 @@ namespace ReadyNasMonitor.Model.Alarms {
         }
 
         private Temperature getTemp( NasInfo nasInfo ) {
-            Temperature temp = nasInfo.Temperatures.Where( f => DoubleUtil.AreClose( f.Number, DeviceNumber ) ).FirstOrDefault();
-            return temp;
+            return nasInfo.Temperatures.Where( f => DoubleUtil.AreClose( f.Number, DeviceNumber ) ).FirstOrDefault();
         }
 
         public override bool MustBeFired( NasInfo nasInfo ) {

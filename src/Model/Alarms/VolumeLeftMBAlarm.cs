@@ -32,8 +32,7 @@ namespace ReadyNasMonitor.Model.Alarms {
         }
 
         private Volume getVolume( NasInfo nasInfo ) {
-            Volume volume = nasInfo.Volumes.Where( v => DoubleUtil.AreClose( v.Number, DeviceNumber ) ).FirstOrDefault();
-            return volume;
+            return nasInfo.Volumes.Where( v => DoubleUtil.AreClose( v.Number, DeviceNumber ) ).FirstOrDefault();
         }
 
         public override bool MustBeFired( NasInfo nasInfo ) {

@@ -29,8 +29,7 @@ namespace ReadyNasMonitor.Model.Alarms {
         }
 
         private Model.Devices.Volume getVolume(NasInfo nasInfo) {
-            Model.Devices.Volume volume = nasInfo.Volumes.Where(v => DoubleUtil.AreClose(v.Number, DeviceNumber)).FirstOrDefault();
-            return volume;
+            return nasInfo.Volumes.Where(v => DoubleUtil.AreClose(v.Number, DeviceNumber)).FirstOrDefault();
         }
 
         public override bool MustBeFired(NasInfo nasInfo) {

@@ -152,7 +152,7 @@ namespace ReadyNasMonitor.Model.Devices
         {
             get
             {
-                return DoubleUtil.Clean((this.UsedMB / (double)1024), 0);
+                return DoubleUtil.Clean(this.UsedMB / 1024, 0);
             }
         }
 
@@ -160,7 +160,7 @@ namespace ReadyNasMonitor.Model.Devices
         {
             get
             {
-                return DoubleUtil.Clean((this.TotalSpaceMB / (double)1024), 0);
+                return DoubleUtil.Clean(this.TotalSpaceMB / 1024, 0);
             }
         }
 
