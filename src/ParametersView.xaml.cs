@@ -14,7 +14,6 @@ using ReadyNasMonitor.Model.Devices;
 using ReadyNasMonitor.Properties;
 using ReadyNasMonitor.ViewModel;
 using Ookii.Dialogs.Wpf;
-using FolderBrowserDialog = Ookii.Dialogs.Wpf.VistaFolderBrowserDialog;
 
 namespace ReadyNasMonitor {
     public partial class ParametersView {
@@ -139,7 +138,7 @@ namespace ReadyNasMonitor {
             
             string path = tb.Text;
 
-            FolderBrowserDialog dialog = new FolderBrowserDialog {
+            VistaFolderBrowserDialog dialog = new VistaFolderBrowserDialog {
                 Description = "Select the folder to save Xml trace files",
                 SelectedPath = string.IsNullOrWhiteSpace(path) ? Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "ReadyNasMonitor"), "XmlTraces") : path,
                 UseDescriptionForTitle = true

@@ -3,9 +3,9 @@ using System.IO;
 using System.Windows;
 
 namespace ReadyNasMonitor.Logic {
-    //
-    // Summary:
-    //     Service logger (static class).
+    /// <summary>
+    /// Service logger (static class).
+    /// </summary>
     public static class Logger {
         private const string LANG_SECTION = "LOGGER";
 
