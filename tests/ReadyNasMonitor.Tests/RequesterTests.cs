@@ -6,7 +6,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
-using System.Threading.Tasks;
 using ReadyNasMonitor.Logic;
 using ReadyNasMonitor.Logic.Enumerations;
 using ReadyNasMonitor.Model;
@@ -44,7 +43,8 @@ namespace ReadyNasMonitor.Tests
         /// </summary>
         private void serve(string answer)
         {
-            Task.Run(() =>
+            // A thread of its own: under Mono the thread pool may start a task too late for the timings below.
+            new Thread(() =>
             {
                 try
                 {
@@ -67,7 +67,7 @@ namespace ReadyNasMonitor.Tests
                 catch (SocketException)
                 {
                 }
-            });
+            }) { IsBackground = true }.Start();
         }
 
         private RequesterEventArgs next()
